@@ -18,7 +18,7 @@ namespace ZENMETRA.Platform.Desktop.UserControls {
       foreach (var keyword in new[] { "Host", "Port", "Database", "Username", "Password" }) {
         var box = new TextBox { Width = 250, UseSystemPasswordChar = keyword == "Password" };
         box.TextChanged += (s, e) => {
-          if (!_loading) _properties[keyword] = box.Text;
+          if (!_loading) _properties[keyword] = box.Text.Length > 0 ? box.Text : null;
         };
         table.Controls.Add(new Label { Text = keyword, AutoSize = true });
         table.Controls.Add(box);
