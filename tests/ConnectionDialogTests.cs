@@ -69,8 +69,9 @@ namespace ZENMETRA.Platform.Desktop.Tests {
 
     [Fact]
     public void GetDialogForm_UnparsableStringGivesAnEmptyOne() {
-      Modal.CloseWith(DialogResult.OK);
+      var messageBox = Modal.CloseWith(DialogResult.OK);
       Assert.Equal(string.Empty, ConnectionStringEditorHelper.GetDialogForm("not a connection string").ConnectionString);
+      Assert.False(messageBox.Enabled);
     }
 
     [Fact]

@@ -10,15 +10,19 @@ namespace ZENMETRA.Platform.Desktop.Tests {
   /// Closes the next modal window with the given result once the modal loop shows it.
   /// </summary>
   public static class Modal {
-    public static void CloseWith(DialogResult result) {
+    /// <summary>
+    /// Returns the timer that watches for it; it stops once it has closed one.
+    /// </summary>
+    public static Timer CloseWith(DialogResult result) {
       var timer = new Timer { Interval = 50 };
       timer.Tick += (s, e) => {
         var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
         if (form == null) return;
-        timer.Dispose();
+        timer.Stop();
         form.DialogResult = result;
       };
       timer.Start();
+      return timer;
     }
   }
 
