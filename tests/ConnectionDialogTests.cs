@@ -40,6 +40,10 @@ namespace ZENMETRA.Platform.Desktop.Tests {
       var oracle = new ConnectionSettings { ConnectionString = OracleString, DbType = NSettingDbType.MsSql };
       Assert.Equal(OracleString, (string)Edit(oracle, DialogResult.OK), ignoreCase: true);
       Assert.Equal(NSettingDbType.Oracle, oracle.DbType);
+
+      var database = new ConnectionSettings { ConnectionString = "Data Source=sqlhost;Database=db", DbType = NSettingDbType.Oracle };
+      Assert.EndsWith(";Application Name=NETSISWEB", (string)Edit(database, DialogResult.OK));
+      Assert.Equal(NSettingDbType.MsSql, database.DbType);
     }
 
     [Fact]
@@ -65,6 +69,14 @@ namespace ZENMETRA.Platform.Desktop.Tests {
       Assert.Equal(OracleString, oracle.ConnectionString, ignoreCase: true);
       Assert.DoesNotContain(oracle.DataSources, d => d is PostgreSqlDataSource);
       Assert.Single(DataSource.OracleDataSource.Providers, p => p == OracleDataSource.GetManagedDataProvider());
+
+      Assert.Same(DataSource.SqlDataSource, ConnectionStringEditorHelper.GetDialogForm("Data Source=sqlhost;Database=db").SelectedDataSource);
+      const string descriptor = "Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST=orahost)(PORT=1521))(CONNECT_DATA=(SERVICE_NAME=XE)));User Id=scott";
+      var messageBox = Modal.CloseWith(DialogResult.OK);
+      var described = ConnectionStringEditorHelper.GetDialogForm(descriptor);
+      messageBox.Stop();
+      Assert.Same(DataSource.OracleDataSource, described.SelectedDataSource);
+      Assert.Contains("(HOST=orahost)(PORT=1521)", described.ConnectionString);
     }
 
     [Fact]

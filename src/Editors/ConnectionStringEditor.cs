@@ -60,6 +60,7 @@ namespace ZENMETRA.Platform.Desktop.Editors {
           if (dbType == NSettingDbType.MsSql && !connectionstring.Contains("Application Name") )
             connectionstring += ";Application Name=NETSISWEB";
         }
+        dialog.Dispose();
       }
 
       return connectionstring;
@@ -118,9 +119,9 @@ namespace ZENMETRA.Platform.Desktop.Editors {
     }
 
     /// <summary>
-    /// Guess order: the first ConnectionString-tagged property wins; a string containing "initial
-    /// catalog" means SQL Server, any other non-empty one means Oracle. Only when that string is
-    /// empty does a Database-tagged property decide, and MsSql is the fallback.
+    /// Guess order: the first ConnectionString-tagged property wins; a string with an "initial
+    /// catalog" or "database" key means SQL Server, any other non-empty one means Oracle. Only when
+    /// that string is empty does a Database-tagged property decide, and MsSql is the fallback.
     /// </summary>
     private static NSettingDbType GetDbTypeValueFromSettings(Object instance) {
       // when instance is NSettings using field SqlConnectionString
@@ -137,7 +138,7 @@ namespace ZENMETRA.Platform.Desktop.Editors {
           };
 
           // DbConnectionStringBuilder keys are case-insensitive, so "Initial Catalog" matches too.
-          return cb.ContainsKey("initial catalog") ? NSettingDbType.MsSql : NSettingDbType.Oracle;
+          return cb.ContainsKey("initial catalog") || cb.ContainsKey("database") ? NSettingDbType.MsSql : NSettingDbType.Oracle;
         }
       }
 

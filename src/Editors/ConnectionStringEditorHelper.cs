@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 using Microsoft.Data.ConnectionUI;
@@ -21,21 +22,25 @@ namespace ZENMETRA.Platform.Desktop.Editors {
       dialog.DataSources.Add(DataSource.SqlDataSource);
       var dsOracle = DataSource.OracleDataSource;
       var prvOrcManaged = CustomDatasources.OracleDataSource.GetManagedDataProvider();
-      dsOracle.Providers.Add(prvOrcManaged);
+      if (!dsOracle.Providers.Contains(prvOrcManaged))
+        dsOracle.Providers.Add(prvOrcManaged);
       dsOracle.DefaultProvider = prvOrcManaged;
       dialog.DataSources.Add(dsOracle);
       if (showPostgret)
         dialog.DataSources.Add(pgDataSource);
 
       var connectionString = connString.NotAssigned()? string.Empty : connString;
-      // Order matters: an empty string or "initial catalog" picks SQL Server before the "port"
-      // test, so a SQL Server string that also carries a port never lands on PostgreSQL.
+      // A "port" inside a value, such as an Oracle address descriptor, is not a Port key.
+      var hasPort = Regex.IsMatch(connectionString, @"(^|;)\s*port\s*=", RegexOptions.IgnoreCase);
+      // Order matters: an empty string, "initial catalog" or a Database key without a Port key picks
+      // SQL Server before the Port test, so a SQL Server string never lands on PostgreSQL.
       if (connectionString.NotAssigned() 
-          || connectionString.ToLowerInvariant().IndexOf("initial catalog") > -1) {
+          || connectionString.ToLowerInvariant().IndexOf("initial catalog") > -1
+          || (!hasPort && Regex.IsMatch(connectionString, @"(^|;)\s*database\s*=", RegexOptions.IgnoreCase))) {
         dialog.SelectedDataSource = DataSource.SqlDataSource;
         dialog.SelectedDataProvider = DataProvider.SqlDataProvider;
       }
-      else if (connectionString.IndexOf("port", StringComparison.OrdinalIgnoreCase) > -1) {
+      else if (hasPort) {
         dialog.SelectedDataSource = pgDataSource;
         dialog.SelectedDataProvider = pgDataSource.Providers.AsEnumerable().FirstOrDefault();
       }

@@ -37,11 +37,7 @@ namespace Microsoft.Data.ConnectionUI {
   /// <summary>
   /// Adding a provider that is already in the collection does nothing.
   /// </summary>
-  public class DataProviderCollection : Collection<DataProvider> {
-    protected override void InsertItem(int index, DataProvider item) {
-      if (!Contains(item)) base.InsertItem(index, item);
-    }
-  }
+  public class DataProviderCollection : Collection<DataProvider> {}
 
   public class DataProvider {
     public static readonly DataProvider SqlDataProvider = new DataProvider("System.Data.SqlClient",
