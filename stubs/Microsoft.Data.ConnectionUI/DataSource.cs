@@ -34,9 +34,6 @@ namespace Microsoft.Data.ConnectionUI {
     }
   }
 
-  /// <summary>
-  /// Adding a provider that is already in the collection does nothing.
-  /// </summary>
   public class DataProviderCollection : Collection<DataProvider> {}
 
   public class DataProvider {
