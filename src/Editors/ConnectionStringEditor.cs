@@ -25,9 +25,8 @@ namespace ZENMETRA.Platform.Desktop.Editors {
 
     public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) {
 
-      var connectionstring = "";
       var propertyName = context.PropertyDescriptor.Name;
-      connectionstring = GetConnectionStringValueFromSettings(context.Instance, propertyName, value);
+      var connectionstring = GetConnectionStringValueFromSettings(context.Instance, propertyName, value);
       // The type is read from the instance, not from the edited value, so the dialog preselects
       // what the host object already holds.
       var dbType = GetDbTypeValueFromSettings(context.Instance);
@@ -48,7 +47,7 @@ namespace ZENMETRA.Platform.Desktop.Editors {
         // On cancel, connectionstring keeps the original value, so the property is left as it was.
         if (DataConnectionDialog.Show(dialog) == DialogResult.OK) {
           dbType = GetDbType(dialog.SelectedDataSource);
-          SetDbTypeValueFromSettings(context.Instance, dbType);
+          SetDbTypeValueToSettings(context.Instance, dbType);
           // SetConnectionStringValueToSettings always returns false here, so the raw
           // ConnectionString is what gets returned.
           connectionstring = SetConnectionStringValueToSettings(context.Instance, propertyName, dialog.ConnectionString)
@@ -73,7 +72,7 @@ namespace ZENMETRA.Platform.Desktop.Editors {
     private static bool ValidateConnectionString(NSettingDbType dbType, string connectionString) {
       try {
         if (dbType == NSettingDbType.MsSql) {
-          var csb = new SqlConnectionStringBuilder(connectionString);
+          new SqlConnectionStringBuilder(connectionString);
           return true;
         }
         if (dbType == NSettingDbType.Oracle) {
@@ -164,7 +163,7 @@ namespace ZENMETRA.Platform.Desktop.Editors {
     /// <summary>
     /// A Database-tagged property whose current value is null is left untouched.
     /// </summary>
-    private static void SetDbTypeValueFromSettings(Object instance, NSettingDbType dbType) {
+    private static void SetDbTypeValueToSettings(Object instance, NSettingDbType dbType) {
       var dbTypeProp = instance.GetType().GetProperties()
         .Select(p => new { p, attr = p.GetCustomAttributes(typeof(NSettingAttribute), true) })
         .Where(e => e.attr.Length == 1 && ((NSettingAttribute)e.attr.First()).Type == NSettingType.Database)
