@@ -49,9 +49,9 @@ namespace ZENMETRA.Platform.Desktop.Editors {
       return attributes.Length > 0 ? attributes[0].Description : value.ToString();
     }
 
-    public static string GetEnumDescription(Type value, string name) {
+    public static string GetEnumDescription(Type enumType, string name) {
       // get description attribute
-      var attributes = (DescriptionAttribute[])value
+      var attributes = (DescriptionAttribute[])enumType
                               .GetField(name)
                               .GetCustomAttributes(typeof(DescriptionAttribute), false);
 
@@ -62,8 +62,8 @@ namespace ZENMETRA.Platform.Desktop.Editors {
     /// The first field matching by description or by name wins. Example: with
     /// [Description("Yüksek")] High, both "Yüksek" and "High" return High, and "Foo" returns "Foo".
     /// </summary>
-    public static object GetEnumValue(Type value, string description)
-      => (from i in value.GetFields()
+    public static object GetEnumValue(Type enumType, string description)
+      => (from i in enumType.GetFields()
           let attributes = (DescriptionAttribute[]) i.GetCustomAttributes(typeof(DescriptionAttribute), false)
           where (attributes.Length > 0 && attributes[0].Description == description) || i.Name == description
           select i.GetValue(i.Name)).FirstOrDefault() ?? description;
