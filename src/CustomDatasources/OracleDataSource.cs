@@ -27,7 +27,7 @@ namespace ZENMETRA.Platform.Desktop.CustomDatasources {
         _oracleDataProvider = new DataProvider(
           // (internal) name
           "Oracle.ManagedDataAccess.Client",
-          // (internal) descption
+          // (internal) description
           ".Net Framework Managed Data Provider For Oracle",
           // display name
           "Oracle Managed Provider",
